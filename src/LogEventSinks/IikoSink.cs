@@ -17,13 +17,12 @@ namespace Plugin.LogEventSinks
 		{
 			var message = logEvent.RenderMessage(_formatProvider);
 
-			// Only Error keeps the exception; Debug, Verbose, Fatal and Warning all map to Warn,
-			// and Fatal exceptions are dropped.
-			if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+			// Error and Fatal map to Error with their exception; Debug, Verbose and Warning all map to Warn.
+			if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
 			{
 				PluginContext.Log.Error(message, logEvent.Exception);
 			}
-			else if (logEvent.Level == LogEventLevel.Error)
+			else if (logEvent.Level >= LogEventLevel.Error)
 			{
 				PluginContext.Log.Error(message);
 			}
